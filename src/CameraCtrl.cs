@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Rendering;
 
@@ -350,7 +351,7 @@ public class CameraCtrl : MonoBehaviour
                 prevPos = cur;
             }
             else
-                prevPos = Input.mousePosition;
+                prevPos = Input.touches[0].position;
         }
         else
             prevPos = Vector2.zero;
@@ -553,7 +554,7 @@ public class CameraCtrl : MonoBehaviour
                 int i = op.IndexOf("_") + 1;
                 string v = op.Substring(i);
                 // The argument is a percentage. For example, Offset_50 sets tgtRot to 0.5.
-                DeskChange(float.Parse(v) / 100f);
+                DeskChange(float.Parse(v, CultureInfo.InvariantCulture) / 100f);
             }
             else if (op.IndexOf("Refresh") >= 0)
             {
@@ -571,7 +572,7 @@ public class CameraCtrl : MonoBehaviour
             {
                 int i = op.IndexOf("_") + 1;
                 string v = op.Substring(i);
-                SetResolution(float.Parse(v));
+                SetResolution(float.Parse(v, CultureInfo.InvariantCulture));
             }
             else if (op.IndexOf("SunTime") >= 0)
             {

@@ -62,6 +62,9 @@ public class MotionTests
         w.Take("ResScale_0.5");
         Assert.Equal(540, Screen.width);
         Assert.Equal(1170, Screen.height);
+        // The host writes the scale with a point, whatever the phone's locale.
+        Scene.InCommaLocale(() => w.Take("ResScale_0.25"));
+        Assert.Equal(270, Screen.width);
     }
 
     [Fact]
@@ -77,6 +80,9 @@ public class MotionTests
         Assert.False(w.ctrl.DeskChanging());
         // maxYaw 10 x 0.5, with rotValue 1.
         Assert.Equal(5, w.ctrl.mountain.localEulerAngles.y, 1);
+        Scene.InCommaLocale(() => w.Take("Offset_25.5"));
+        w.Run(5);
+        Assert.InRange(w.ctrl.mountain.localEulerAngles.y, 2.55f, 2.6f);
     }
 
     [Fact]

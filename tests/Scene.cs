@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -36,5 +38,25 @@ static class Scene
     public static ParticleSystem[] Particles(Wallpaper w, int slice)
     {
         return w.ctrl.clouds[slice - 1].GetComponentsInChildren<ParticleSystem>();
+    }
+
+    /// <summary>
+    /// Runs the step in a locale that writes a half as 0,5, as many phones do.
+    /// </summary>
+    public static void InCommaLocale(Action step)
+    {
+        CultureInfo was = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            step();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = was;
+        }
     }
 }
