@@ -355,15 +355,13 @@ public class CameraCtrl : MonoBehaviour
         }
         else
             prevPos = Vector2.zero;
-        float rot = tgtRot;
-        float spd = speed;
         Vector3 org = orgrot;
-        if (rot != curRot)
+        if (tgtRot != curRot)
         {
             // Eases curRot toward tgtRot at a rate of speed per second. The added yaw is maxYaw
             // times curRot, clamped by Lerp to 0 to 1. For example, with curRot at 0.5, 10 * 0.5 =
             // 5 degrees.
-            curRot += (rot - curRot) * spd * Time.deltaTime;
+            curRot += (tgtRot - curRot) * speed * Time.deltaTime;
             org.y += Mathf.Lerp(0, maxYaw, curRot);
         }
         // rotValue scales how much of the added yaw is applied.
